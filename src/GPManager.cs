@@ -48,6 +48,7 @@ public class GPManager : MonoBehaviour {
     void Timer_ChangeCreateCar() {
         if (RandomCarCreateTime > 0.3f && StopGame == false) {
             RandomCarCreateTime = RandomCarCreateTime - 0.1f;
+            if (RandomCarCreateTime < 0.3f) RandomCarCreateTime = 0.3f;
         }
         Invoke("Timer_ChangeCreateCar", 2);
     }
@@ -56,8 +57,10 @@ public class GPManager : MonoBehaviour {
         StopGame = false;
         GameStoped = false;
 
-        // The extra slot buttons are enabled and get their normal sprite only when the matching
-        // flag is set in the inspector or by other code.
+        // The extra slot buttons are enabled and get their normal sprite when the matching flag is
+        // set in the inspector or the slot was bought in the garage.
+        Button2Enable = Button2Enable || Garage_choseCar.extra_1 == "1";
+        Button3Enable = Button3Enable || Garage_choseCar.extra_2 == "1";
         if (Button2Enable) {
             Slot2Button.interactable = true;
             Slot2Button.GetComponent<Image>().sprite = ButtonNormalTexture;

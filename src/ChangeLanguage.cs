@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 public class ChangeLanguage : MonoBehaviour {
 
-	[Header("add translats depends on added languages")]
 	public List <string> Languages;
 
 	// the menus call this after a language is chosen

@@ -152,7 +152,6 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point;
         public float distance;
     }
 
@@ -182,7 +181,7 @@ namespace UnityEngine
                     far = Math.Min(far, Math.Max(t1, t2));
                 }
                 if (!inside && near <= far && near < hitInfo.distance)
-                    hitInfo = new RaycastHit { distance = near, point = origin + direction * near };
+                    hitInfo.distance = near;
             }
             return hitInfo.distance <= maxDistance;
         }

@@ -57,8 +57,8 @@ public class GPManager : MonoBehaviour {
         StopGame = false;
         GameStoped = false;
 
-        // The extra slot buttons are enabled and get their normal sprite when the matching flag is
-        // set in the inspector or the slot was bought in the garage.
+        // The extra slot buttons are enabled and get their normal sprite only when the matching
+        // flag is set in the inspector or by other code.
         Button2Enable = Button2Enable || Garage_choseCar.extra_1 == "1";
         Button3Enable = Button3Enable || Garage_choseCar.extra_2 == "1";
         if (Button2Enable) {

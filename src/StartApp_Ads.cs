@@ -73,6 +73,7 @@ public class StartApp_Ads : MonoBehaviour
             InvokeRepeating("CheckForInternet", 0, TimeToRecheck);
             Connected = true;
         }
+        www.Dispose();
     }
 
     public class VideoListenerImplementation : StartApp.StartAppWrapper.VideoListener

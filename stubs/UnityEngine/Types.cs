@@ -239,7 +239,7 @@ namespace UnityEngine
 
     /// <summary>A real GET through the proxy that http_proxy names, else through 127.0.0.1:9, where nothing
     /// listens; it is done by the time the coroutine that yields on it goes on.</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         public string error { get; }
 
@@ -254,6 +254,9 @@ namespace UnityEngine
             }
             catch (Exception e) { error = e.GetBaseException().Message; }
         }
+
+        /// <summary>The answer is read and its connection closed in the constructor, so nothing is held.</summary>
+        public void Dispose() { }
     }
 
     /// <summary>The device's Java bridge: each call prints the object, the method and the arguments.</summary>

@@ -60,8 +60,7 @@ public class GamePlayMenuManager : MonoBehaviour {
 			string[] words = TextObject.text.Split(' ');
 			// Only texts with more than three space-separated words get the leading line break.
 			if (words.Length > 3) {
-				string tmp = "\n"+TextObject.text;
-				TextObject.text = tmp;
+				TextObject.text = "\n"+TextObject.text;
 				TextObject.lineSpacing = -1;
 			}
 		}

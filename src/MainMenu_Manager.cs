@@ -87,8 +87,7 @@ public class MainMenu_Manager : MonoBehaviour
 			
 			if(LineCheck.Length > 3)
 			{
-				string StringBegin = "\n" + TextObject.text;
-				TextObject.text = StringBegin;
+				TextObject.text = "\n" + TextObject.text;
 				TextObject.lineSpacing = -1;
 			}
 		}

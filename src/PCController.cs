@@ -28,7 +28,7 @@ public class PCController : MonoBehaviour {
         }else {
             // Explsion
             if (Explosion != null) {
-                Transform Explosion_instan = Instantiate(Explosion, transform.position, Quaternion.identity) as Transform;
+                Instantiate(Explosion, transform.position, Quaternion.identity);
             }
 
             // Score ...
@@ -43,7 +43,7 @@ public class PCController : MonoBehaviour {
     void ExplosionNow() {
         if (Explosion != null)
         {
-            Transform Explosion_instan = Instantiate(Explosion, transform.position, Quaternion.identity) as Transform;
+            Instantiate(Explosion, transform.position, Quaternion.identity);
         }
     }
 

@@ -28,8 +28,6 @@ public class ShareTextWithImage : MonoBehaviour {
 	// Share Image With Text
 	public void ShareImageWithText(string imagepath ,string text)
 	{
-		string path = imagepath;
-		
 		// In the editor no intent is sent, so both share methods do nothing there.
 		if (!Application.isEditor)
 		{
@@ -39,7 +37,7 @@ public class ShareTextWithImage : MonoBehaviour {
 			AndroidJavaClass uriClass = new AndroidJavaClass ("android.net.Uri");
 			// The path is parsed as a URI string and attached as EXTRA_STREAM with type
 			// image/jpeg.
-			AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject> ("parse", path);
+			AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject> ("parse", imagepath);
 			intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string> ("EXTRA_STREAM"), uriObject);
 			intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"),text);
 			intentObject.Call<AndroidJavaObject>("setType","image/jpeg");

@@ -52,14 +52,14 @@ public class Garage_choseCar : MonoBehaviour {
         if (GameSave != string.Empty && GameSave != null)
         {
             string[] SaverArray = GameSave.Split('|');
-            allCoins = int.Parse(SaverArray[0].ToString());
-            car2 = SaverArray[1].ToString();
-            car3 = SaverArray[2].ToString();
-            car4 = SaverArray[3].ToString();
-            car5 = SaverArray[4].ToString();
-            car6 = SaverArray[5].ToString();
-            extra_1 = SaverArray[6].ToString();
-            extra_2 = SaverArray[7].ToString();
+            allCoins = int.Parse(SaverArray[0]);
+            car2 = SaverArray[1];
+            car3 = SaverArray[2];
+            car4 = SaverArray[3];
+            car5 = SaverArray[4];
+            car6 = SaverArray[5];
+            extra_1 = SaverArray[6];
+            extra_2 = SaverArray[7];
         }
         else
         {
